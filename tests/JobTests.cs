@@ -115,13 +115,7 @@ namespace MathMVP.Tests
         public void UploadSettingsSetsTheStartingLevelMarginAndSteps()
         {
             Panel(ConsoleKey.C, TempFile("Starting Dificulty,OST Margin,1,2,3,4,5,6,7,8\n14,0.25,1,2,3,4,5,6,7,8\n"));
-            var settings = scene.Settings;
-            Assert.Equal(new object[] { 14, 0.25f, 1, 2, 3, 4, 5, 6, 7, 8 }, new object[]
-            {
-                settings.StartingDificultyLevel_RuntimeValue, settings.OSTMargin_RuntimeValue,
-                settings.DificultyLevel1_RuntimeValue, settings.DificultyLevel2_RuntimeValue, settings.DificultyLevel3_RuntimeValue, settings.DificultyLevel4_RuntimeValue,
-                settings.DificultyLevel5_RuntimeValue, settings.DificultyLevel6_RuntimeValue, settings.DificultyLevel7_RuntimeValue, settings.DificultyLevel8_RuntimeValue,
-            });
+            Assert.Equal(new object[] { 14, 0.25f, 1, 2, 3, 4, 5, 6, 7, 8 }, Configuration(scene.Settings));
         }
 
         [Fact]
@@ -144,12 +138,8 @@ namespace MathMVP.Tests
             settings.StartingDificultyLevel_InitialValue = 14;
             settings.OSTMargin_InitialValue = 0.25f;
             settings.OnAfterDeserialize();
-            Assert.Equal(new object[] { 120, 2.25f, 14, 0.25f, 97, -32, 13, -41, -3, -62, -25, -67 }, new object[]
-            {
-                settings.GameLenght_RuntimeValue, settings.OptimumSolveTime_RuntimeValue, settings.StartingDificultyLevel_RuntimeValue, settings.OSTMargin_RuntimeValue,
-                settings.DificultyLevel1_RuntimeValue, settings.DificultyLevel2_RuntimeValue, settings.DificultyLevel3_RuntimeValue, settings.DificultyLevel4_RuntimeValue,
-                settings.DificultyLevel5_RuntimeValue, settings.DificultyLevel6_RuntimeValue, settings.DificultyLevel7_RuntimeValue, settings.DificultyLevel8_RuntimeValue,
-            });
+            Assert.Equal((120, 2.25f), (settings.GameLenght_RuntimeValue, settings.OptimumSolveTime_RuntimeValue));
+            Assert.Equal(new object[] { 14, 0.25f, 97, -32, 13, -41, -3, -62, -25, -67 }, Configuration(settings));
         }
 
         [Fact]

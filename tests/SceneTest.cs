@@ -76,6 +76,19 @@ namespace MathMVP.Tests
             return path;
         }
 
+        /// <summary>
+        /// The runtime values that a settings file sets, in its column order.
+        /// </summary>
+        protected static object[] Configuration(AppSettings s)
+        {
+            return new object[]
+            {
+                s.StartingDificultyLevel_RuntimeValue, s.OSTMargin_RuntimeValue,
+                s.DificultyLevel1_RuntimeValue, s.DificultyLevel2_RuntimeValue, s.DificultyLevel3_RuntimeValue, s.DificultyLevel4_RuntimeValue,
+                s.DificultyLevel5_RuntimeValue, s.DificultyLevel6_RuntimeValue, s.DificultyLevel7_RuntimeValue, s.DificultyLevel8_RuntimeValue,
+            };
+        }
+
         protected Question Question(int level)
         {
             return scene.Settings.LoadedQuestions.Find(q => q.Difficulty == level);
