@@ -73,12 +73,12 @@ namespace UnityEngine
             }
         }
 
-        internal static void Start(MonoBehaviour owner, IEnumerator body)
+        internal static void StartRoutine(MonoBehaviour owner, IEnumerator body)
         {
             Step(new Routine { Owner = owner, Body = body });
         }
 
-        internal static void Stop(MonoBehaviour owner)
+        internal static void StopRoutines(MonoBehaviour owner)
         {
             routines.RemoveAll(routine => routine.Owner == owner);
         }
@@ -166,12 +166,12 @@ namespace UnityEngine
 
         public void StartCoroutine(IEnumerator routine)
         {
-            Engine.Start(this, routine);
+            Engine.StartRoutine(this, routine);
         }
 
         public void StopAllCoroutines()
         {
-            Engine.Stop(this);
+            Engine.StopRoutines(this);
         }
 
         /// <summary>
