@@ -61,13 +61,15 @@ namespace MathMVP.Tests
         }
 
         [Fact]
-        public void RunningOutOfQuestionsKeepsTheQuestionShown()
+        public void RunningOutOfQuestionsKeepsTheQuestionShownAndWhereItsAnswerStands()
         {
             scene.Settings.LoadedQuestions.RemoveAll(q => q.Difficulty != 1);
             scene.Press(ConsoleKey.P);
-            Answer(true);
+            for (int i = 0; i < 6; i++)
+                Answer(true);
             Assert.Contains("Run out of questions..", log.ToString());
             Assert.Equal(Question(1).QuestionText, UI.QuestionText.text);
+            Assert.Equal(1 + 6 * 97, scene.Settings.CurrentScore_RuntimeValue);
         }
 
         #endregion

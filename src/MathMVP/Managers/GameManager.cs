@@ -183,10 +183,10 @@ namespace MathMVP.Managers
 
             //Analyse the time and diculty level and discover which will be the next question.
             currentQuestion = DiscoverNextQuestion(timeToAnswer, isCorrect);
-            // A new answer scheme is rolled even when no question was found.
-            SetAnswerSchemeForNewQuestion();
+            // With no question found, the shown question and its answer scheme stay.
             if (currentQuestion != null)
             {
+                SetAnswerSchemeForNewQuestion();
                 uiManager.SetQuestion(currentQuestion, currentAnswerScheme);
             }
             else
