@@ -77,6 +77,8 @@ namespace MathMVP.Managers
                 uiManager.ScoreText.text = highScore.ToString();
 
                 Started = false;
+                // An answer still waiting in ButtonPressed belongs to the round that ended.
+                StopAllCoroutines();
                 timeCounter = 0;
                 timeToAnswer = 0;
                 highScore = 0;
