@@ -1,8 +1,10 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using MathMVP.Data;
 using MathMVP.Example;
+using MathMVP.Utils;
 using UnityEngine;
 using Xunit;
 
@@ -121,11 +123,18 @@ namespace MathMVP.Tests
         [Fact]
         public void DownloadedQuestionsReadBackIn()
         {
+            // A culture with a decimal comma, and an answer that needs it.
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            scene.Settings.LoadedQuestions[0].CorrectAnswer = 2.5f;
             string Describe(Question q) => q.Difficulty + "|" + q.QuestionText + "|" + q.CorrectAnswer + "|" + string.Join(" ", q.WrongAnswer);
             var saved = scene.Settings.LoadedQuestions.Select(Describe).ToList();
             var path = Path.GetTempFileName();
             Panel(ConsoleKey.E, path);
             Panel(ConsoleKey.I, path);
+            Assert.Equal(saved, scene.Settings.LoadedQuestions.Select(Describe));
+
+            CSVImporter.SaveQuestions(';', scene.Settings.LoadedQuestions, path);
+            CSVImporter.ImportQuestions(new Uri(path).AbsoluteUri, ';', scene.Settings);
             Assert.Equal(saved, scene.Settings.LoadedQuestions.Select(Describe));
         }
 

@@ -4,6 +4,7 @@ using MathMVP.Data;
 using System;
 using System.Linq;
 using System.IO;
+using System.Globalization;
 
 namespace MathMVP.Utils
 {
@@ -85,11 +86,11 @@ namespace MathMVP.Utils
                     q.WrongAnswer = new float[3];
 
                     
-                    float.TryParse(splitLine[id_wrongAnswer1], out q.WrongAnswer[0]);
-                    float.TryParse(splitLine[id_wrongAnswer2], out q.WrongAnswer[1]);
-                    float.TryParse(splitLine[id_wrongAnswer3], out q.WrongAnswer[2]);
+                    float.TryParse(splitLine[id_wrongAnswer1], NumberStyles.Float, CultureInfo.InvariantCulture, out q.WrongAnswer[0]);
+                    float.TryParse(splitLine[id_wrongAnswer2], NumberStyles.Float, CultureInfo.InvariantCulture, out q.WrongAnswer[1]);
+                    float.TryParse(splitLine[id_wrongAnswer3], NumberStyles.Float, CultureInfo.InvariantCulture, out q.WrongAnswer[2]);
 
-                    float.TryParse(splitLine[id_answer], out q.CorrectAnswer);
+                    float.TryParse(splitLine[id_answer], NumberStyles.Float, CultureInfo.InvariantCulture, out q.CorrectAnswer);
 
                     settings.LoadedQuestions.Add(q);
                 }
@@ -131,7 +132,7 @@ namespace MathMVP.Utils
                 try
                 {
                     int.TryParse(splitLine[id_StartingDificulty],   out settings.StartingDificultyLevel_RuntimeValue);
-                    float.TryParse(splitLine[id_OstInitial],        out settings.OSTMargin_RuntimeValue);
+                    float.TryParse(splitLine[id_OstInitial],        NumberStyles.Float, CultureInfo.InvariantCulture, out settings.OSTMargin_RuntimeValue);
                     int.TryParse(splitLine[id_DifficulLvl1],        out settings.DificultyLevel1_RuntimeValue);
                     int.TryParse(splitLine[id_DifficulLvl2],        out settings.DificultyLevel2_RuntimeValue);
                     int.TryParse(splitLine[id_DifficulLvl3],        out settings.DificultyLevel3_RuntimeValue);
@@ -164,11 +165,11 @@ namespace MathMVP.Utils
             };
 
             string texCSV =
-                columns[id_dificulty] + ',' +
-                columns[id_questionText] + ',' +
-                columns[id_answer] + ',' +
-                columns[id_wrongAnswer1] + ',' +
-                columns[id_wrongAnswer2] + ',' +
+                columns[id_dificulty] + separator +
+                columns[id_questionText] + separator +
+                columns[id_answer] + separator +
+                columns[id_wrongAnswer1] + separator +
+                columns[id_wrongAnswer2] + separator +
                 columns[id_wrongAnswer3];
 
             // Rows are joined by newlines with none after the last. An empty list gives just the
@@ -179,21 +180,21 @@ namespace MathMVP.Utils
             foreach (var item in questions)
             {
                 texCSV += item.Difficulty.ToString();
-                texCSV += ',';
+                texCSV += separator;
 
                 texCSV += item.QuestionText;
-                texCSV += ',';
+                texCSV += separator;
 
-                texCSV += item.CorrectAnswer.ToString();
-                texCSV += ',';
+                texCSV += item.CorrectAnswer.ToString(CultureInfo.InvariantCulture);
+                texCSV += separator;
 
-                texCSV += item.WrongAnswer[0].ToString();
-                texCSV += ',';
+                texCSV += item.WrongAnswer[0].ToString(CultureInfo.InvariantCulture);
+                texCSV += separator;
 
-                texCSV += item.WrongAnswer[1].ToString();
-                texCSV += ',';
+                texCSV += item.WrongAnswer[1].ToString(CultureInfo.InvariantCulture);
+                texCSV += separator;
 
-                texCSV += item.WrongAnswer[2].ToString();
+                texCSV += item.WrongAnswer[2].ToString(CultureInfo.InvariantCulture);
 
                 if ((object)item != (object)questions.Last())
                     texCSV += '\n';
