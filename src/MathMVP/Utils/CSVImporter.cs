@@ -196,7 +196,7 @@ namespace MathMVP.Utils
 
                 texCSV += item.WrongAnswer[2].ToString(CultureInfo.InvariantCulture);
 
-                if ((object)item != (object)questions.Last())
+                if (item != questions.Last())
                     texCSV += '\n';
             }
 
