@@ -20,8 +20,8 @@ namespace MathMVP.Utils
         /// Rows are ignored until one whose first cell exactly equals this. SaveQuestions writes it
         /// as the first header cell, so saved files read back in.
         /// </summary>
-        private const string parse_start_Settings = "Dificulty";
-        private const string parse_start_Settings2 = "Starting Dificulty";
+        private const string parse_start_Questions = "Dificulty";
+        private const string parse_start_Settings = "Starting Dificulty";
 
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace MathMVP.Utils
         /// Column positions in the single settings row.
         /// </summary>
         private const int id_StartingDificulty = 0;
-        private const int id_OstInitial = 1;
+        private const int id_OstMargin = 1;
         private const int id_DifficulLvl1 = 2;
         private const int id_DifficulLvl2 = 3;
         private const int id_DifficulLvl3 = 4;
@@ -68,7 +68,7 @@ namespace MathMVP.Utils
 
                 if (!startFlag)
                 {
-                    if (splitLine[0].Equals(parse_start_Settings))
+                    if (splitLine[0].Equals(parse_start_Questions))
                         startFlag = true;
 
                     // The header row is skipped along with everything before it.
@@ -120,7 +120,7 @@ namespace MathMVP.Utils
 
                 if (!startFlag)
                 {
-                    if (splitLine[0].Equals(parse_start_Settings2))
+                    if (splitLine[0].Equals(parse_start_Settings))
                         startFlag = true;
 
                     continue;
@@ -132,7 +132,7 @@ namespace MathMVP.Utils
                 try
                 {
                     int.TryParse(splitLine[id_StartingDificulty],   out settings.StartingDificultyLevel_RuntimeValue);
-                    float.TryParse(splitLine[id_OstInitial],        NumberStyles.Float, CultureInfo.InvariantCulture, out settings.OSTMargin_RuntimeValue);
+                    float.TryParse(splitLine[id_OstMargin],         NumberStyles.Float, CultureInfo.InvariantCulture, out settings.OSTMargin_RuntimeValue);
                     int.TryParse(splitLine[id_DifficulLvl1],        out settings.DificultyLevel1_RuntimeValue);
                     int.TryParse(splitLine[id_DifficulLvl2],        out settings.DificultyLevel2_RuntimeValue);
                     int.TryParse(splitLine[id_DifficulLvl3],        out settings.DificultyLevel3_RuntimeValue);
@@ -156,7 +156,7 @@ namespace MathMVP.Utils
 
             string[] columns =
             {
-                parse_start_Settings,
+                parse_start_Questions,
                 "Sum",
                 "Answer",
                 "Wrong Answer 1",
